@@ -27,7 +27,7 @@ namespace WordChartHelper
 			// contents are still refreshed and the document saved.
 			if (chartValue.Trim() != "") {
 				JavaScriptSerializer serializer = new JavaScriptSerializer();
-				dynamic jsonDe = serializer.Deserialize<object>(chartValue.Trim());
+				dynamic jsonDe = serializer.DeserializeObject(chartValue.Trim());
 				for (int i = 0; i < jsonDe["discription"].Length; i++) {
 					InsertValue(jsonDe["discription"][i]["bookMark"].ToString().Trim(), jsonDe["discription"][i]["text"].ToString().Trim(), jsonDe["discription"][i]["style"].ToString().Trim(), "");
 				}
@@ -163,10 +163,24 @@ namespace WordChartHelper
             Object lanOffilest = (bookmark.Replace("[图", "PO_").Replace("]", ""));
             //获得Shape 的位置
             Object missing = System.Reflection.Missing.Value;
-            int wc = 1;
-            bool flags = false;
+            int wc = FindChart(bookmark);
+            if (wc > 0)
+            {
+                Microsoft.Office.Interop.Word.Chart wordChart = (Microsoft.Office.Interop.Word.Chart)wordApp.ActiveDocument.InlineShapes[wc].Chart;
+                wordChart.Delete();
+                wordChart = null;
+            }
+        }
+
+        /// <summary>
+        /// 查找标题含有书签文字的图表，并从标题中去掉书签文字
+        /// </summary>
+        /// <returns>InlineShapes 中的序号，没有找到时为 0</returns>
+        private int FindChart(string bookmark)
+        {
+            int wc = 0;
             // InlineShapes is 1-based. The first chart whose title contains the bookmark text is
-            // the one deleted.
+            // the one found.
             for (int i = 1; i <= wordApp.ActiveDocument.InlineShapes.Count; i++)
             {
                 if (wordApp.ActiveDocument.InlineShapes[i].Type == WdInlineShapeType.wdInlineShapeChart && wordApp.ActiveDocument.InlineShapes[i].Chart.HasTitle)
@@ -175,9 +189,8 @@ namespace WordChartHelper
                     if (title_i.IndexOf(bookmark) > -1)
                     {
                         wc = i;
-                        flags = true;
-                        // The marker text is removed from the title before the chart is deleted. A
-                        // title that is only the marker is switched off.
+                        // The marker text is removed from the title. A title that is only the
+                        // marker is switched off.
                         if (bookmark.Trim() == title_i.Trim())
                         {
                             wordApp.ActiveDocument.InlineShapes[i].Chart.HasTitle = false;
@@ -190,12 +203,7 @@ namespace WordChartHelper
                     }
                 }
             }
-            if (flags)
-            {
-                Microsoft.Office.Interop.Word.Chart wordChart = (Microsoft.Office.Interop.Word.Chart)wordApp.ActiveDocument.InlineShapes[wc].Chart;
-                wordChart.Delete();
-                wordChart = null;
-            }
+            return wc;
         }
 
         #endregion
