@@ -17,10 +17,11 @@ namespace WordChartHelper
 
         public  bool ChartCreate(string filePath, string wordPath)
         {
-            // Every running Word and Excel process is killed, not only ones started by this class.
+            // Only hidden Word and Excel processes are killed: a user's have a window.
             KillWinProcess("winword");
             KillWinProcess("excel");
             OpenDocument(wordPath);
+			try {
             //dynamic值,		
             string chartValue = TxtRead(filePath);
 			// An empty or missing description file skips all bookmark and chart work, but the
@@ -115,6 +116,13 @@ namespace WordChartHelper
 			}
 			//保存
 			SaveDocument(wordPath);
+			} catch {
+				// 出错时不保存，关闭文档并退出 Word
+				object saveChanges = WdSaveOptions.wdDoNotSaveChanges, missing = Missing.Value;
+				wordDoc.Close(ref saveChanges, ref missing, ref missing);
+				wordApp.Quit(ref saveChanges, ref missing, ref missing);
+				throw;
+			}
 			return true;
         }
 
@@ -243,7 +251,7 @@ namespace WordChartHelper
                 foreach (Process myProcess in myProcesses)
                 {
                     //如果有那个进程就干掉
-                    if (myProcess.ProcessName.ToLower() == processName)
+                    if (myProcess.ProcessName.ToLower() == processName && myProcess.MainWindowHandle == IntPtr.Zero)
                     {
                         myProcess.Kill();
                     }
@@ -266,7 +274,7 @@ namespace WordChartHelper
             string text = "";
             try
             {
-                // A missing file returns "" rather than throwing. Only IOException is caught here.
+                // A missing file returns "". An IOException is written out and thrown again.
                 if (File.Exists(pathFile))
                 {
                     StreamReader readFile = new StreamReader(pathFile, Encoding.UTF8);
@@ -277,6 +285,7 @@ namespace WordChartHelper
             catch (IOException e)
             {
                 Console.WriteLine(e.ToString());
+                throw;
             }
             return text;
         }

@@ -8,13 +8,15 @@ public class WordChartHelperTests
 {
     static readonly XmlSerializer serializer = new XmlSerializer(typeof(_Document));
     static readonly string template = "report.xml";
+    static string word;
 
     // Runs ChartCreate on a copy of example/report.xml; a null json leaves the description file missing.
     static _Document Run(string json)
     {
         string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
-        string description = Path.Combine(dir, "description.json"), word = Path.Combine(dir, "report.xml");
+        string description = Path.Combine(dir, "description.json");
+        word = Path.Combine(dir, "report.xml");
         if (json != null)
         {
             File.WriteAllText(description, json);
@@ -72,6 +74,10 @@ public class WordChartHelperTests
         expected.Bookmarks[0].Range.Style = "标题 1";
         expected.Bookmarks[1].Range.Text = "摘要二";
         AssertSaved(expected, saved);
+
+        // A bookmark without text fails, and the document is closed unsaved.
+        Assert.ThrowsAny<System.Exception>(() => Run("{'discription':[{'bookMark':'title'}]}"));
+        Assert.Equal(File.ReadAllText(template), File.ReadAllText(word));
     }
 
     [Fact]

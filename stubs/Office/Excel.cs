@@ -1,5 +1,5 @@
-// Stand-in for Excel's interop assembly (Microsoft.Office.Interop.Excel): the data workbook behind
-// a Word chart, saved inside the stand-in's document. It holds only the members that src/ calls.
+// Stand-in for Excel's interop assembly: a chart's data workbook, kept in its document.
+// It holds only what src/ calls.
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Microsoft.Office.Interop.Word;

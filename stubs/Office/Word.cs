@@ -1,6 +1,5 @@
-// Stand-in for Word's interop assembly (Microsoft.Office.Interop.Word), which needs COM and an
-// installed Word. It holds only the members that src/ calls. A document is a plain XML file of
-// this stand-in's own layout: Documents.Open reads it and SaveAs writes it.
+// Stand-in for Word's interop assembly, which needs COM and Word: only what src/ calls.
+// A document is an XML file of this stand-in's own layout.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -11,12 +10,12 @@ namespace Microsoft.Office.Interop.Word
 {
     public enum WdAlertLevel { wdAlertsNone }
     public enum WdSaveFormat { wdFormatXMLDocument }
-    public enum WdSaveOptions { wdSaveChanges }
+    public enum WdSaveOptions { wdSaveChanges, wdDoNotSaveChanges }
     public enum WdOriginalFormat { wdWordDocument }
     public enum WdInlineShapeType { wdInlineShapeChart }
     public enum XlAxisType { xlCategory, xlValue }
 
-    /// <summary>A collection counted from 1, as Word's and Excel's are.</summary>
+    // Counted from 1, as Office collections are.
     public class Items<T> : IEnumerable<T>
     {
         List<T> list = new List<T>();
@@ -50,11 +49,9 @@ namespace Microsoft.Office.Interop.Word
             ref object unused10, ref object unused11, ref object unused12, ref object unused13,
             ref object unused14, ref object unused15, ref object unused16)
         {
-            using (FileStream file = File.OpenRead((string)fileName))
-            {
-                Active = (_Document)_Document.Serializer.Deserialize(file);
-            }
-            _Document document = Active;
+            FileStream file = new FileStream((string)fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+            _Document document = Active = (_Document)_Document.Serializer.Deserialize(file);
+            document.Opened = file;
             foreach (InlineShape shape in document.InlineShapes)
             {
                 shape.Chart.Deleting = () => document.InlineShapes.Remove(shape);
@@ -67,6 +64,7 @@ namespace Microsoft.Office.Interop.Word
     public class _Document
     {
         internal static XmlSerializer Serializer = new XmlSerializer(typeof(_Document));
+        internal FileStream Opened; // held, and so locked, until Close
         public Bookmarks Bookmarks = new Bookmarks();
         public Items<InlineShape> InlineShapes = new Items<InlineShape>();
         public Items<TableOfContents> TablesOfContents = new Items<TableOfContents>();
@@ -76,14 +74,12 @@ namespace Microsoft.Office.Interop.Word
             ref object unused10, ref object unused11, ref object unused12, ref object unused13,
             ref object unused14, ref object unused15, ref object unused16)
         {
-            using (FileStream file = File.Create((string)fileName))
-            {
-                Serializer.Serialize(file, this);
-            }
+            // src/ saves where it opened.
+            Opened.SetLength(0);
+            Serializer.Serialize(Opened, this);
         }
 
-        // SaveAs has written the document.
-        public void Close(ref object saveChanges, ref object originalFormat, ref object routeDocument) { }
+        public void Close(ref object saveChanges, ref object originalFormat, ref object routeDocument) { Opened.Close(); }
     }
 
     public class Bookmarks : List<Bookmark>
@@ -144,7 +140,6 @@ namespace Microsoft.Office.Interop.Word
     {
         public Workbook Workbook;
 
-        // The workbook is saved with the chart.
         public void Activate() { }
     }
 
