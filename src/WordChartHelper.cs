@@ -167,14 +167,11 @@ namespace WordChartHelper
 
         private void DeleteChart(string bookmark)
         {
-            //压缩书签
-            Object lanOffilest = (bookmark.Replace("[图", "PO_").Replace("]", ""));
             //获得Shape 的位置
-            Object missing = System.Reflection.Missing.Value;
             int wc = FindChart(bookmark);
             if (wc > 0)
             {
-                Microsoft.Office.Interop.Word.Chart wordChart = (Microsoft.Office.Interop.Word.Chart)wordApp.ActiveDocument.InlineShapes[wc].Chart;
+                Microsoft.Office.Interop.Word.Chart wordChart = wordApp.ActiveDocument.InlineShapes[wc].Chart;
                 wordChart.Delete();
                 wordChart = null;
             }
