@@ -109,8 +109,8 @@ namespace WordChartHelper
 				}
 			}
 			//更新目录
-			int wordCount = wordDoc.TablesOfContents.Count;
-			for (int k = 0; k < wordCount; k++) {
+			int tocCount = wordDoc.TablesOfContents.Count;
+			for (int k = 0; k < tocCount; k++) {
 				// The TablesOfContents collection is 1-based, hence k + 1.
 				wordDoc.TablesOfContents[k + 1].UpdatePageNumbers();
 			}
