@@ -77,14 +77,13 @@ namespace WordChartHelper
 							for (int c = 0; c < dataLabelCol.Length; c++) {
 								DataRow dataRow = dtnew.NewRow();
 								for (int i = 1; i < dt.Rows.Count; i++) {
-									var value =jsonDe["chartall"][j]["tableCol"].ToString().Trim();
 									// If tableCol has fewer entries than dataLabelCol, or an entry
 									// is blank, that label row is filled with empty strings.
-									if (value != "" && c < tableCol.Length && tableCol[c].ToString().Trim() != "") {
+									if (c < tableCol.Length && tableCol[c].Trim() != "") {
 										// tableCol[c] is a zero-based source column index parsed
 										// as an int. It picks the label values for the c-th entry
 										// of dataLabelCol.
-										dataRow[i - 1] = dt.Rows[i][int.Parse(tableCol[c].ToString().Trim())];
+										dataRow[i - 1] = dt.Rows[i][int.Parse(tableCol[c].Trim())];
 									} else {
 										dataRow[i - 1] = "";
 									}
