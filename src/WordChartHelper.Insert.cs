@@ -30,7 +30,7 @@ namespace WordChartHelper
         /// <summary>
         /// 填充标题含有 fromtext 的图表
         /// </summary>
-        private void InsertChart(string fromtext, float chartheight, int count, DataTable dt, string rowStar, string colStar,
+        private void InsertChart(string fromtext, float chartheight, int count, DataTable dt, string rowStart, string colStart,
             string tableResize, string colTitle, string[] dataLabelCol, DataTable dtnew, string parameter,
             string color, string colorCol, string chartfile, string colEnd)
         {
@@ -49,8 +49,8 @@ namespace WordChartHelper
             chart.ChartData.Activate();
             Excel.Workbook workbook = (Excel.Workbook)chart.ChartData.Workbook;
             Excel.Worksheet sheet = (Excel.Worksheet)workbook.Worksheets[1];
-            int row = int.Parse(rowStar);
-            int col = int.Parse(colStar);
+            int row = int.Parse(rowStart);
+            int col = int.Parse(colStart);
             for (int r = 0; r < dt.Rows.Count; r++)
             {
                 for (int i = 0; i < count; i++)
